@@ -3,6 +3,7 @@ using Misadex.YokoEDI.Models;
 using Navision;
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net.Mail;
@@ -65,7 +66,7 @@ namespace Misadex.YokoEDI
             // Static settings, so every later syslog send in the process goes to this host and
             // name.
             SyslogSender.Hostname = "Misadex.YokoEDI";
-            SyslogSender.SysLogIpAddress = "192.168.100.7";
+            SyslogSender.SysLogIpAddress = ConfigurationManager.AppSettings["SysLogIpAddress"] ?? "192.168.100.7";
             List<string> emailMessages = new List<string>();
             string webserviceOrderNo = string.Empty;
             bool isOk = true;
