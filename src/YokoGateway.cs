@@ -160,7 +160,7 @@ namespace Misadex.YokoEDI
                     email.Body = "Fejl under afsendelse af ordre " + navOrderNo + "\r\n\r\n";
                     // The body is plain text, so the "<br/>" separators show up as literal text.
                     email.Body += string.Join("<br/>", emailMessages);
-                    SmtpClient smtp = new SmtpClient(@"pasmtp.tele.dk");
+                    SmtpClient smtp = new SmtpClient(ConfigurationManager.AppSettings["SmtpHost"] ?? @"pasmtp.tele.dk");
                     smtp.Send(email);
                 }
             }

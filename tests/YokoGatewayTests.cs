@@ -1,10 +1,12 @@
 using Misadex.YokoEDI.Stubs;
 using Navision;
+using netDumbster.smtp;
 using System;
 using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Configuration;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
@@ -53,6 +55,23 @@ namespace Misadex.YokoEDI.Tests
             return listener;
         }
 
+        /// <summary>
+        /// Sends the order with the mail relay stand-in listening, checks that it failed, left the
+        /// header unchanged and mailed purchasing once, and returns the mail's body.
+        /// </summary>
+        static string sendFailing(string password)
+        {
+            using (var relay = SimpleSmtpServer.Start(((SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp")).Network.Port))
+            {
+                Assert.False(new YokoGateway().SendOrder("yoko", password, endpoint, "IK104711"));
+                Assert.Equal(navData, File.ReadAllText(navPath));
+                var mail = Assert.Single(relay.ReceivedEmail);
+                Assert.Equal("purchasing@tyreshop.example", Assert.Single(mail.ToAddresses).Address);
+                Assert.Equal("Yoko-EDI fejl - ordre IK104711", mail.Subject);
+                return mail.MessageParts[0].BodyData;
+            }
+        }
+
         [Fact]
         public void SendOrder_PostsTheOrderAndStampsTheHeader()
         {
@@ -80,6 +99,35 @@ namespace Misadex.YokoEDI.Tests
                 Assert.True(new YokoGateway().SendOrder("yoko", "secret", endpoint, "IK104711"));
             }
             Assert.Equal("AB-101, AB-102, A...", header().Kreditors_ordrenr_);
+        }
+
+        [Fact]
+        public void SendOrder_MailsPurchasingTheItemsNotStocked()
+        {
+            using (new YokoWebservice(endpoint, "yoko", "secret", new[] { "37608" }, new[] { "5701234000011" }))
+            {
+                Assert.Contains("Item does not exist: EANUCCArticleID: 5701234000028", sendFailing("secret"));
+            }
+        }
+
+        [Theory]
+        [InlineData("", "secret", "Customer does not exist: 37608")]
+        [InlineData("37608", "wrong", "Fejl under afsendelse af ordre IK104711")]
+        public void SendOrder_MailsPurchasingWhenTheWebserviceRefuses(string customer, string password, string expected)
+        {
+            using (new YokoWebservice(endpoint, "yoko", "secret", new[] { customer }, new[] { "5701234000011", "5701234000028" }))
+            {
+                Assert.Contains(expected, sendFailing(password));
+            }
+        }
+
+        [Fact]
+        public void SendOrder_MailsPurchasingAReplyThatIsNoOrderResponse()
+        {
+            using (serve("<error>Service unavailable</error>"))
+            {
+                Assert.Contains("Invalid response from webservice: <error>Service unavailable</error>", sendFailing("secret"));
+            }
         }
     }
 }
