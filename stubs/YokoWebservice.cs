@@ -82,13 +82,14 @@ namespace Misadex.YokoEDI.Stubs
                 foreach (var line in order.Elements("OrderLine"))
                 {
                     var ean = (string)line.Descendants("EANUCCArticleID").First();
+                    var stocked = eans.Contains(ean);
                     reply.Add(new XElement("OrderLine", line.Element("LineID"),
                         new XElement("OrderedArticle",
                             new XElement("ArticleIdentification", new XElement("EANUCCArticleID", ean)),
-                            eans.Contains(ean)
+                            stocked
                                 ? new XElement("OrderReference", new XElement("DocumentID", orderNo))
                                 : new XElement("Error", new XElement("ErrorCode", "903")),
-                            eans.Contains(ean)
+                            stocked
                                 ? new XElement("ScheduleDetails", new XElement("ConfirmedQuantity", line.Descendants("QuantityValue").First()))
                                 : null)));
                 }
