@@ -8,39 +8,41 @@ namespace Misadex.YokoEDI
     public class ApiClient
     {
         /// <summary>
-        /// Posts the XML synchronously and returns the response body, or null when the request
-        /// fails or the status is not a success code.
+        /// Posts the XML synchronously and returns the response body; a non-success status throws
+        /// HttpRequestException to the caller.
         /// </summary>
         public static string SendOrder(string xmlContent, string requestUri, string username, string password, Encoding encoding)
         {
-            var content = new StringContent(xmlContent, encoding, "text/xml");
-
-            HttpClient _client = new HttpClient();
-
-            // Configure HTTP basic authentication parameters
-            string baseUrl = Convert.ToBase64String(Encoding.ASCII.GetBytes(username + ":" + password));
-
-            // Add authentication header
-            _client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", baseUrl);
-            try
+            using (var content = new StringContent(xmlContent, encoding, "text/xml"))
+            using (HttpClient _client = new HttpClient())
             {
-                // Blocking on Result turns a failure into AggregateException, which this catch
-                // does not handle, so it reaches the caller.
-                HttpResponseMessage response = _client.PostAsync(requestUri, content).Result;
-                // Throws HttpRequestException on a non-success status, which is turned into a null
-                // return below.
-                response.EnsureSuccessStatusCode();
-                string responseContent = response.Content.ReadAsStringAsync().Result;
-                Console.WriteLine("XML sent successfully!");
-                Console.WriteLine("Response from server: " + responseContent);
+                // Configure HTTP basic authentication parameters
+                string baseUrl = Convert.ToBase64String(Encoding.ASCII.GetBytes(username + ":" + password));
 
-                return responseContent;
-            }
-            catch (HttpRequestException e)
-            {
-                Console.WriteLine("\nException Caught!");
-                Console.WriteLine("Message :{0} ", e.Message);
-                return null;
+                // Add authentication header
+                _client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", baseUrl);
+                try
+                {
+                    // Blocking on Result turns a failure into AggregateException, which this catch
+                    // does not handle, so it reaches the caller.
+                    using (HttpResponseMessage response = _client.PostAsync(requestUri, content).Result)
+                    {
+                        // Throws HttpRequestException on a non-success status, which is printed and
+                        // rethrown below.
+                        response.EnsureSuccessStatusCode();
+                        string responseContent = response.Content.ReadAsStringAsync().Result;
+                        Console.WriteLine("XML sent successfully!");
+                        Console.WriteLine("Response from server: " + responseContent);
+
+                        return responseContent;
+                    }
+                }
+                catch (HttpRequestException e)
+                {
+                    Console.WriteLine("\nException Caught!");
+                    Console.WriteLine("Message :{0} ", e.Message);
+                    throw;
+                }
             }
         }
     }

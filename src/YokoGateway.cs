@@ -83,8 +83,8 @@ namespace Misadex.YokoEDI
                     // of the lines.
                     orderBodyXml = generateBody(navOrderNo, purchLines);
                 }
-                // A null return here makes the StringReader below throw ArgumentNullException,
-                // which the outer catch-all handles.
+                // A non-success status throws HttpRequestException, which the outer catch-all
+                // handles.
                 webserviceOrderNo = ApiClient.SendOrder(orderBodyXml, endpoint, username, password, Encoding.UTF8);
                 // Only InvalidOperationException is caught here, which is what XmlSerializer
                 // throws for XML that does not match the model.

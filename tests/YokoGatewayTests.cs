@@ -112,7 +112,7 @@ namespace Misadex.YokoEDI.Tests
 
         [Theory]
         [InlineData("", "secret", "Customer does not exist: 37608")]
-        [InlineData("37608", "wrong", "Fejl under afsendelse af ordre IK104711")]
+        [InlineData("37608", "wrong", "401 (Unauthorized)")]
         public void SendOrder_MailsPurchasingWhenTheWebserviceRefuses(string customer, string password, string expected)
         {
             using (new YokoWebservice(endpoint, "yoko", "secret", new[] { customer }, new[] { "5701234000011", "5701234000028" }))
