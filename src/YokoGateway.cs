@@ -158,10 +158,11 @@ namespace Misadex.YokoEDI
                     email.IsBodyHtml = false;
                     email.Subject = @"Yoko-EDI fejl - ordre " + navOrderNo;
                     email.Body = "Fejl under afsendelse af ordre " + navOrderNo + "\r\n\r\n";
-                    // The body is plain text, so the "<br/>" separators show up as literal text.
-                    email.Body += string.Join("<br/>", emailMessages);
-                    SmtpClient smtp = new SmtpClient(ConfigurationManager.AppSettings["SmtpHost"] ?? @"pasmtp.tele.dk");
-                    smtp.Send(email);
+                    email.Body += string.Join("\r\n", emailMessages);
+                    using (SmtpClient smtp = new SmtpClient(ConfigurationManager.AppSettings["SmtpHost"] ?? @"pasmtp.tele.dk"))
+                    {
+                        smtp.Send(email);
+                    }
                 }
             }
             else

@@ -101,12 +101,14 @@ namespace Misadex.YokoEDI.Tests
             Assert.Equal("AB-101, AB-102, A...", header().Kreditors_ordrenr_);
         }
 
-        [Fact]
-        public void SendOrder_MailsPurchasingTheItemsNotStocked()
+        [Theory]
+        [InlineData("5701234000011", "Item does not exist: EANUCCArticleID: 5701234000028")]
+        [InlineData("", "Item does not exist: EANUCCArticleID: 5701234000011\nItem does not exist: EANUCCArticleID: 5701234000028")]
+        public void SendOrder_MailsPurchasingTheItemsNotStocked(string stocked, string expected)
         {
-            using (new YokoWebservice(endpoint, "yoko", "secret", new[] { "37608" }, new[] { "5701234000011" }))
+            using (new YokoWebservice(endpoint, "yoko", "secret", new[] { "37608" }, new[] { stocked }))
             {
-                Assert.Contains("Item does not exist: EANUCCArticleID: 5701234000028", sendFailing("secret"));
+                Assert.Contains(expected, sendFailing("secret"));
             }
         }
 
