@@ -14,18 +14,18 @@ namespace Misadex.YokoEDI
         public static string SendOrder(string xmlContent, string requestUri, string username, string password, Encoding encoding)
         {
             using (var content = new StringContent(xmlContent, encoding, "text/xml"))
-            using (HttpClient _client = new HttpClient())
+            using (HttpClient client = new HttpClient())
             {
                 // Configure HTTP basic authentication parameters
-                string baseUrl = Convert.ToBase64String(Encoding.ASCII.GetBytes(username + ":" + password));
+                string credentials = Convert.ToBase64String(Encoding.ASCII.GetBytes(username + ":" + password));
 
                 // Add authentication header
-                _client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", baseUrl);
+                client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", credentials);
                 try
                 {
                     // Blocking on Result turns a failure into AggregateException, which this catch
                     // does not handle, so it reaches the caller.
-                    using (HttpResponseMessage response = _client.PostAsync(requestUri, content).Result)
+                    using (HttpResponseMessage response = client.PostAsync(requestUri, content).Result)
                     {
                         // Throws HttpRequestException on a non-success status, which is printed and
                         // rethrown below.
