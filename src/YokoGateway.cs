@@ -103,9 +103,9 @@ namespace Misadex.YokoEDI
                         }
                         // Line codes are trimmed before comparing, unlike the header code above;
                         // 903 is reported as an unknown item.
-                        foreach (OrderLine invalidItemNo in result.OrderLines.Where(p => p.OrderedArticle.Error?.ErrorCode?.Trim() == "903"))
+                        foreach (OrderLine invalidLine in result.OrderLines.Where(p => p.OrderedArticle.Error?.ErrorCode?.Trim() == "903"))
                         {
-                            emailMessages.Add("Item does not exist: " + invalidItemNo.OrderedArticle.ArticleIdentification?.ToString());
+                            emailMessages.Add("Item does not exist: " + invalidLine.OrderedArticle.ArticleIdentification?.ToString());
                             isOk = false;
                         }
                         if (isOk)
