@@ -116,7 +116,7 @@ namespace Misadex.YokoEDI
                             if (documentIds.Count > 1)
                             {
                                 var orderNosString = string.Join(", ", documentIds);
-                                emailMessages.Add("Multiple order IDs received: " + string.Join(", ", documentIds));
+                                emailMessages.Add("Multiple order IDs received: " + orderNosString);
                                 // Shortened to at most 20 characters: 17 characters plus "...".
                                 // For example "A1, B2, C3, D4, E5, F6" (22) becomes "A1, B2, C3,
                                 // D4, E..." (20).

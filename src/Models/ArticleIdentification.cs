@@ -31,7 +31,7 @@ namespace Misadex.YokoEDI.Models
                 result += "ArticleDescriptionText: " + ArticleDescriptionText + ", ";
             }
             // Drops the trailing ", " left by the last part added.
-            return result.Trim().TrimEnd(new char[] { ',' });
+            return result.Trim().TrimEnd(',');
         }
     }
 }
